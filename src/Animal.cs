@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Animal : MonoBehaviour {
+    public bool up;
+    public bool down;
+    public bool left;
+    public bool right;
+}
