@@ -1,6 +1,7 @@
 using DG.Tweening;
 using EduUtils.Events;
 using EduUtils.GameUtil;
+using RandomizerRules = EduUtils.GameUtil.RandomizerRules;
 using EduUtils.Interface;
 using EduUtils.Sound;
 using EduUtils.Visual;

@@ -1,8 +1,8 @@
 using UnityEngine;
-using SelbeRio.Sound;
-using SelbeRio.Events;
-using SelbeRio.Interface;
-using SelbeRio.GameUtil;
+using EduUtils.Sound;
+using EduUtils.Events;
+using EduUtils.Interface;
+using EduUtils.GameUtil;
 
 
 /// <summary>

@@ -1,9 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SelbeRio.Visual;
-using SelbeRio.GameUtil;
-using SelbeRio.Events;
+using EduUtils.Visual;
+using EduUtils.GameUtil;
+using EduUtils.Events;
 using DG.Tweening;
 
 /// <summary>

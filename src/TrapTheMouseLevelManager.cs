@@ -1,8 +1,8 @@
 using UnityEngine;
-using SelbeRio.GameUtil;
-using SelbeRio.Sound;
+using EduUtils.GameUtil;
+using EduUtils.Sound;
 using DG.Tweening;
-using SelbeRio.Interface;
+using EduUtils.Interface;
 
 public class TrapTheMouseLevelManager : MainGameScript
 {
