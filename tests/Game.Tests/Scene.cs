@@ -1,0 +1,31 @@
+using System.IO;
+using System.Linq;
+using EduUtils.Visual;
+using Play;
+using Xunit;
+
+// The engine stand-in is one static world: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>Plays a scene of examples/Play through the same host and click path as a player.</summary>
+    static class Scene
+    {
+        public static Host Load(string name, int seed = 1) => Host.Load(name, seed, TextWriter.Null);
+
+        /// <summary>The name of the frame that the named sequence shows.</summary>
+        public static string Shown(this Host host, string sequence) =>
+            host.Find(sequence).GetComponent<ObjectSequence>().CurrentChild.name;
+
+        public static int Lives(this Host host) => host.Find("lives").GetComponent<EduUtils.GameUtil.LifeHUD>().lives;
+
+        public static void Ends(this Host host, string ending)
+        {
+            Assert.True(host.Errors.Count == 0 && host.Ending == "Game over: " + ending, string.Join("\n", host.Log));
+            Assert.Empty(host.Errors);
+            Assert.Equal("Game over: " + ending, host.Ending);
+            Assert.Single(host.Log.Where(l => l.StartsWith("Game over")));
+        }
+    }
+}
