@@ -10,7 +10,9 @@ namespace Play
     {
         public static readonly SortedDictionary<string, Action> All = new SortedDictionary<string, Action>
         {
+            ["Book"] = Book,
             ["HeSheGame"] = HeSheGame,
+            ["UGSInit"] = UGSInit,
         };
 
         /// <summary>Characters 0-5 are "she", 6 and up "he"; a voice names each.</summary>

@@ -40,7 +40,6 @@ namespace EduUtils.Interface.VirtualRevista.Areas.Internal
     public class DrawnArea
     {
         public Side Side;
-        public Rect Rect;
     }
 
     /// <summary>Names the drawn areas of a book's pages.</summary>
