@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using EduUtils.GameUtil;
 using EduUtils.Visual;
@@ -19,10 +20,19 @@ namespace Play
         }
 
         /// <summary>An ObjectSequence whose frames are blank sprites at its position; the first is shown.</summary>
-        public static ObjectSequence Seq(string name, float x, float y, Transform parent, bool collider, params string[] frames)
+        public static ObjectSequence Seq(string name, float x, float y, Transform parent, bool collider, params string[] frames) =>
+            Seq(name, x, y, parent, collider, frames, null);
+
+        /// <summary>An ObjectSequence showing frame shown; each frame can be given more (children, components).</summary>
+        public static ObjectSequence Seq(string name, float x, float y, Transform parent, bool collider, string[] frames, Action<GameObject> eachFrame, int shown = 0)
         {
             var go = Obj(name, x, y, parent, false, collider);
-            foreach (var frame in frames) Obj(frame, x, y, go.transform).SetActive(frame == frames[0]);
+            for (int i = 0; i < frames.Length; i++)
+            {
+                var frame = Obj(frames[i], x, y, go.transform);
+                eachFrame?.Invoke(frame);
+                frame.SetActive(i == shown);
+            }
             return go.AddComponent<ObjectSequence>();
         }
 

@@ -10,9 +10,12 @@ namespace Play
     {
         public static readonly SortedDictionary<string, Action> All = new SortedDictionary<string, Action>
         {
+            ["AnimalRecognitionGame"] = AnimalRecognitionGame,
+            ["ArrowDetectGame"] = ArrowDetectGame,
             ["Book"] = Book,
             ["HeSheGame"] = HeSheGame,
             ["UGSInit"] = UGSInit,
+            ["ZooColorDetectGame"] = ZooColorDetectGame,
         };
 
         /// <summary>Characters 0-5 are "she", 6 and up "he"; a voice names each.</summary>

@@ -18,6 +18,10 @@ namespace Game.Tests
         public static string Shown(this Host host, string sequence) =>
             host.Find(sequence).GetComponent<ObjectSequence>().CurrentChild.name;
 
+        /// <summary>The rest of the last logged line that starts with prefix.</summary>
+        public static string Last(this Host host, string prefix) =>
+            host.Log.Last(l => l.StartsWith(prefix)).Substring(prefix.Length);
+
         public static int Lives(this Host host) => host.Find("lives").GetComponent<EduUtils.GameUtil.LifeHUD>().lives;
 
         public static void Ends(this Host host, string ending)
