@@ -14,6 +14,7 @@ namespace Play
             ["ArrowDetectGame"] = ArrowDetectGame,
             ["Book"] = Book,
             ["HeSheGame"] = HeSheGame,
+            ["HitTheMonkey"] = HitTheMonkey,
             ["UGSInit"] = UGSInit,
             ["ZooColorDetectGame"] = ZooColorDetectGame,
         };
