@@ -53,7 +53,7 @@ public class CrossTheRoad : MainGameScript {
         badFxClip = sManager.addSound(badFx, SoundType.SFX);
         clickFxClip = sManager.addSound (clickFx, SoundType.SFX);
         vehicleRandomizerLR = Randomizer.CreateRandomizer<RandomizerRules.SemiRandom>(0, vehicleLeftRightPrefab.children.Length - 2, false);
-        vehicleRandomizerRL = Randomizer.CreateRandomizer<RandomizerRules.SemiRandom>(0, vehicleLeftRightPrefab.children.Length - 2, false);
+        vehicleRandomizerRL = Randomizer.CreateRandomizer<RandomizerRules.SemiRandom>(0, vehicleRightLeftPrefab.children.Length - 2, false);
         upButton.AddComponent<MouseEventSystem>().MouseEvent += UpButtonClicked;
         for (int i = 0; i < curentVehicle.Length; i++) {
             curentVehicle[i] = createVehicle(i==0);

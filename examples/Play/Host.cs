@@ -126,11 +126,19 @@ namespace Play
             return true;
         }
 
-        /// <summary>The named active object; one with a collider first.</summary>
+        /// <summary>The named active object, one with a collider first; "ANCESTOR/NAME" picks one below that ancestor.</summary>
         public GameObject Find(string name)
         {
-            var named = Engine.LiveObjects().Where(o => o.name == name).ToList();
+            var path = name.Split('/');
+            var named = Engine.LiveObjects().Where(o => o.name == path[^1] && (path.Length == 1 || Below(o, path[0]))).ToList();
             return named.FirstOrDefault(o => o.GetComponent<Collider2D>() != null) ?? named.FirstOrDefault();
+        }
+
+        static bool Below(GameObject go, string ancestor)
+        {
+            for (var t = go.transform.parent; t != null; t = t.parent)
+                if (t.gameObject.name == ancestor) return true;
+            return false;
         }
 
         /// <summary>What a player would see: the active objects with a look, a collider or lives.</summary>

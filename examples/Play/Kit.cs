@@ -27,13 +27,14 @@ namespace Play
         public static ObjectSequence Seq(string name, float x, float y, Transform parent, bool collider, string[] frames, Action<GameObject> eachFrame, int shown = 0)
         {
             var go = Obj(name, x, y, parent, false, collider);
+            var sequence = go.AddComponent<ObjectSequence>();
+            sequence.children = frames.Select(f => Obj(f, x, y, go.transform)).ToArray();
             for (int i = 0; i < frames.Length; i++)
             {
-                var frame = Obj(frames[i], x, y, go.transform);
-                eachFrame?.Invoke(frame);
-                frame.SetActive(i == shown);
+                eachFrame?.Invoke(sequence.children[i]);
+                sequence.children[i].SetActive(i == shown);
             }
-            return go.AddComponent<ObjectSequence>();
+            return sequence;
         }
 
         public static string[] Names(string prefix, int count, int from = 1) =>

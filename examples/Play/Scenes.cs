@@ -13,6 +13,7 @@ namespace Play
             ["AnimalRecognitionGame"] = AnimalRecognitionGame,
             ["ArrowDetectGame"] = ArrowDetectGame,
             ["Book"] = Book,
+            ["CrossTheRoad"] = CrossTheRoad,
             ["HeSheGame"] = HeSheGame,
             ["HitTheMonkey"] = HitTheMonkey,
             ["UGSInit"] = UGSInit,

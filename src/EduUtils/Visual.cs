@@ -7,41 +7,44 @@ using UnityEngine;
 
 namespace EduUtils.Visual
 {
-    /// <summary>Shows one of its direct children (its frames) at a time.</summary>
+    /// <summary>Shows one of its frames at a time: the children given in the scene, or else its direct children.</summary>
     public class ObjectSequence : MonoBehaviour
     {
-        GameObject[] frames;
+        /// <summary>The frames, in order.</summary>
+        public GameObject[] children;
         int current = -1;
-
-        /// <summary>The frames, in child order.</summary>
-        public GameObject[] children { get { Init(); return frames; } }
 
         public int CurrentChildIndex { get { Init(); return current; } }
 
-        public GameObject CurrentChild => children.Length == 0 ? null : frames[CurrentChildIndex];
+        public GameObject CurrentChild => CurrentChildIndex < 0 ? null : children[current];
 
         void Awake() => Init();
 
-        /// <summary>Takes the frames from the hierarchy; the first active one stays shown.</summary>
+        /// <summary>Takes the frames from the hierarchy when the scene gives none; the first active one stays shown.</summary>
         void Init()
         {
-            if (frames != null) return;
-            frames = transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
-            int shown = Array.FindIndex(frames, f => f.activeSelf);
+            if (current >= 0) return;
+            if (children == null || children.Length == 0)
+                children = transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
+            if (children.Length == 0) return;
+            int shown = Array.FindIndex(children, f => f.activeSelf);
             setCurrentChildIndex(shown < 0 ? 0 : shown);
         }
 
         public void setCurrentChildIndex(int index)
         {
-            Init();
-            if (frames.Length == 0) return;
-            var next = frames[index];
+            if (children == null || children.Length == 0) Init();
+            var next = children[index];
             current = index;
-            foreach (var frame in frames) if (frame != next) frame.SetActive(false);
+            foreach (var frame in children) if (frame != next) frame.SetActive(false);
             next.SetActive(true);
         }
 
-        public void setRandomCurrentChildIndex() => setCurrentChildIndex(UnityEngine.Random.Range(0, children.Length));
+        public void setRandomCurrentChildIndex()
+        {
+            Init();
+            setCurrentChildIndex(UnityEngine.Random.Range(0, children.Length));
+        }
 
         public T GetCurrentSavedComponent<T>() => CurrentChild.GetComponent<T>();
     }
