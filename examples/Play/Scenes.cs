@@ -14,8 +14,10 @@ namespace Play
             ["ArrowDetectGame"] = ArrowDetectGame,
             ["Book"] = Book,
             ["CrossTheRoad"] = CrossTheRoad,
+            ["CuttingTrees"] = CuttingTrees,
             ["HeSheGame"] = HeSheGame,
             ["HitTheMonkey"] = HitTheMonkey,
+            ["TrapTheMouse"] = TrapTheMouse,
             ["UGSInit"] = UGSInit,
             ["ZooColorDetectGame"] = ZooColorDetectGame,
         };
