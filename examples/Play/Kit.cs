@@ -24,11 +24,15 @@ namespace Play
             Seq(name, x, y, parent, collider, frames, null);
 
         /// <summary>An ObjectSequence showing frame shown; each frame can be given more (children, components).</summary>
-        public static ObjectSequence Seq(string name, float x, float y, Transform parent, bool collider, string[] frames, Action<GameObject> eachFrame, int shown = 0)
+        public static ObjectSequence Seq(string name, float x, float y, Transform parent, bool collider, string[] frames, Action<GameObject> eachFrame, int shown = 0) =>
+            Frames(Obj(name, x, y, parent, false, collider), frames, eachFrame, shown);
+
+        /// <summary>Makes an object an ObjectSequence over new frames at its position.</summary>
+        public static ObjectSequence Frames(GameObject go, string[] frames, Action<GameObject> eachFrame = null, int shown = 0)
         {
-            var go = Obj(name, x, y, parent, false, collider);
+            var at = go.transform.position;
             var sequence = go.AddComponent<ObjectSequence>();
-            sequence.children = frames.Select(f => Obj(f, x, y, go.transform)).ToArray();
+            sequence.children = frames.Select(f => Obj(f, at.x, at.y, go.transform)).ToArray();
             for (int i = 0; i < frames.Length; i++)
             {
                 eachFrame?.Invoke(sequence.children[i]);

@@ -23,9 +23,7 @@ namespace Play
             var prefab = Seq(name, x, y, null, false, vehicleKinds.Select(k => k.kind).ToArray(), kind =>
             {
                 var looks = vehicleKinds.First(k => k.kind == kind.name).looks;
-                var lookSequence = kind.AddComponent<ObjectSequence>();
-                lookSequence.children = looks.Select(l => Obj(l, x, y, kind.transform)).ToArray();
-                foreach (var look in lookSequence.children.Skip(1)) look.SetActive(false);
+                Frames(kind, looks);
                 var vehicle = kind.AddComponent<Vehicle>();
                 vehicle.vehiclesFx = Clips(looks);
                 vehicle.personaje = Seq("driver", x, y + 0.3f, kind.transform, false, "monkey", "driver_1", "driver_2");

@@ -11,12 +11,15 @@ namespace Play
         public static readonly SortedDictionary<string, Action> All = new SortedDictionary<string, Action>
         {
             ["AnimalRecognitionGame"] = AnimalRecognitionGame,
+            ["AnimalDinerGame"] = AnimalDinerGame,
+            ["AnimalsFoodSelector"] = AnimalsFoodSelector,
             ["ArrowDetectGame"] = ArrowDetectGame,
             ["Book"] = Book,
             ["CrossTheRoad"] = CrossTheRoad,
             ["CuttingTrees"] = CuttingTrees,
             ["HeSheGame"] = HeSheGame,
             ["HitTheMonkey"] = HitTheMonkey,
+            ["KindNessBuilderGame"] = KindNessBuilderGame,
             ["TrapTheMouse"] = TrapTheMouse,
             ["UGSInit"] = UGSInit,
             ["ZooColorDetectGame"] = ZooColorDetectGame,

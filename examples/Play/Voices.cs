@@ -40,10 +40,8 @@ namespace Play
             game.AnimalsSequence = Enumerable.Range(0, 5).Select(i => Seq("place_" + i, -6 + 3 * i, 0, null, false,
                 animals.Select(a => a + "_" + i).ToArray(), animal =>
                 {
-                    Obj(animal.name + "_plain", animal.transform.position.x, 0, animal.transform);
-                    Obj(animal.name + "_reaction", animal.transform.position.x, 0, animal.transform).SetActive(false);
+                    Frames(animal, new[] { animal.name + "_plain", animal.name + "_reaction" });
                     animal.AddComponent<BoxCollider2D>();
-                    animal.AddComponent<EduUtils.Visual.ObjectSequence>();
                 }, i == 1 ? 2 : i == 3 ? 3 : 0)).ToArray();
             game.AnimalVoices = Clips(animals.Select(a => "voice_" + a).ToArray());
             game.GoodFX = Clip("good");
@@ -65,11 +63,7 @@ namespace Play
         {
             var game = Obj("ZooColorDetectGame", sprite: false).AddComponent<global::ZooColorDetectGame>();
             game.CharactersSequence = Seq("CharactersSequence", 5, 1, null, false, zoo, character =>
-            {
-                foreach (var variant in new[] { "_1", "_2" })
-                    Seq(character.name + variant, 5, 1, character.transform, false, character.name + variant + "_plain", character.name + variant + "_happy");
-                character.AddComponent<EduUtils.Visual.ObjectSequence>();
-            });
+                Frames(character, new[] { character.name + "_1", character.name + "_2" }, variant => Frames(variant, new[] { variant.name + "_plain", variant.name + "_happy" })));
             game.RightColors = colours.Select((c, i) =>
             {
                 var colour = Obj(c, -7.5f + 3 * i, -3.5f);
