@@ -26,9 +26,7 @@ namespace Play
             game.badFx = Clip("bad");
             game.clickFx = Clip("click");
             game.soundButton = Obj("soundButton", 7.5f, 4, collider: true);
-            game.cover = Obj("cover", 0, 0).GetComponent<SpriteRenderer>();
-            game.cover.color = new Color(1, 1, 1, 0);
-            game.cover.sortingOrder = -100;
+            game.cover = Screen("cover", new Color(1, 1, 1, 0));
             game.lifeHud = Lives(3);
         }
 
@@ -49,9 +47,7 @@ namespace Play
             game.clickFx = Clip("click");
             game.buttonSound = Obj("buttonSound", 7.5f, 4, collider: true);
             game.star = Effect("star");
-            game.cover = Obj("cover", 0, 0).GetComponent<SpriteRenderer>();
-            game.cover.color = new Color(1, 1, 1, 0);
-            game.cover.sortingOrder = -100;
+            game.cover = Screen("cover", new Color(1, 1, 1, 0));
             game.numberOfLevels = 4;
             game.lifeHud = Lives(3);
         }
@@ -82,9 +78,7 @@ namespace Play
             game.badFx = Clip("bad");
             game.soundButton = Obj("soundButton", 7.5f, 4.5f, collider: true);
             game.stars = Effect("stars");
-            game.cover = Obj("cover", 0, 0).GetComponent<SpriteRenderer>();
-            game.cover.color = new Color(1, 1, 1, 0);
-            game.cover.sortingOrder = -100;
+            game.cover = Screen("cover", new Color(1, 1, 1, 0));
             game.lifeHud = Lives(3);
         }
     }

@@ -58,6 +58,14 @@ namespace Play
             return go.AddComponent<ParticleSystemCleaner>();
         }
 
+        /// <summary>A cover over the whole screen, for fades.</summary>
+        public static SpriteRenderer Screen(string name, Color color)
+        {
+            var cover = Obj(name).GetComponent<SpriteRenderer>();
+            cover.color = color;
+            return cover;
+        }
+
         public static LifeHUD Lives(int lives = 3)
         {
             var hud = Obj("lives", -8, 4.5f, sprite: false).AddComponent<LifeHUD>();

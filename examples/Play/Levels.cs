@@ -109,9 +109,7 @@ namespace Play
             ParticleSystemCleaner good = Effect("good_effect"), poof = Effect("poof_effect");
             var open = Names("Cell_2_", 5, 0);
             manager.levels = new[] { TrapLevel("trap_level_1", open, good, poof), TrapLevel("trap_level_2", open, good, poof) };
-            manager.blackScreen = Obj("blackScreen", 0, 0).GetComponent<SpriteRenderer>();
-            manager.blackScreen.color = new Color(0, 0, 0, 0);
-            manager.blackScreen.sortingOrder = -100;
+            manager.blackScreen = Screen("blackScreen", new Color(0, 0, 0, 0));
             manager.clickFX = Clip("click");
             manager.GorilaGoodFX = Clip("gorilla_good");
             manager.GorilaBadFX = Clip("gorilla_bad");

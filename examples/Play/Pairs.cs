@@ -32,9 +32,7 @@ namespace Play
             game.BadFX = Clip("bad");
             game.ClickFX = Clip("click");
             game.soundButton = Obj("soundButton", 7.5f, 4, collider: true);
-            game.blackImage = Obj("blackImage", 0, 0).GetComponent<SpriteRenderer>();
-            game.blackImage.color = new Color(0, 0, 0, 1);
-            game.blackImage.sortingOrder = -100;
+            game.blackImage = Screen("blackImage", new Color(0, 0, 0, 1));
             game.StarsFX = Effect("StarsFX");
             game.maxRounds = 2;
             game.maxEatIterations = 2;
@@ -50,8 +48,7 @@ namespace Play
             game.Food = Enumerable.Range(0, 5).Select(i => FoodPlace("food_" + i, -6 + 3 * i)).ToArray();
             game.GoodFX = Clip("good");
             game.BadFX = Clip("bad");
-            game.alphaScreen = Obj("alphaScreen", 0, 0).GetComponent<SpriteRenderer>();
-            game.alphaScreen.sortingOrder = -100;
+            game.alphaScreen = Screen("alphaScreen", Color.white);
             game.StarsFX = Effect("StarsFX");
             game.maxRounds = 2;
             game.maxEatIterations = 2;

@@ -42,7 +42,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
 
         /// <summary>Refuses (logs an error, gives null) a rect that is not inside the texture.</summary>
@@ -53,7 +52,7 @@ namespace UnityEngine
                 Debug.LogError("Could not create sprite: the rect lies outside the texture.");
                 return null;
             }
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite { rect = rect };
         }
     }
 
@@ -73,12 +72,11 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         internal abstract Vector2[] LocalShape();
 
         internal Vector2[] WorldShape() =>
-            LocalShape().Select(p => (Vector2)transform.TransformPoint(new Vector3(p.x + offset.x, p.y + offset.y, 0))).ToArray();
+            LocalShape().Select(p => (Vector2)transform.TransformPoint(p)).ToArray();
 
         public bool OverlapPoint(Vector2 point) => enabled && gameObject.Live && Inside(WorldShape(), point);
 
@@ -177,12 +175,10 @@ namespace UnityEngine
             public string eventMethod;
         }
 
-        public List<State> states = new List<State>();
+        [SerializeField] List<State> states = new List<State>();
         State current;
         float playedAt;
         bool eventSent;
-
-        public string currentState { get; private set; }
 
         public void AddState(string name, float length, string eventMethod = null) =>
             states.Add(new State { name = name, length = length, eventMethod = eventMethod });
@@ -190,7 +186,6 @@ namespace UnityEngine
         public void Play(string stateName) => Play(stateName, -1);
         public void Play(string stateName, int layer)
         {
-            currentState = stateName;
             current = states.FirstOrDefault(s => s.name == stateName);
             playedAt = Engine.time;
             eventSent = false;

@@ -20,9 +20,9 @@ namespace UnityEngine
         static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         static bool building;
 
-        public static float time { get; private set; }
-        public static int frameCount { get; private set; }
-        public static float deltaTime { get; private set; }
+        internal static float time { get; private set; }
+        internal static int frameCount { get; private set; }
+        internal static float deltaTime { get; private set; }
 
         /// <summary>Empties the engine and starts building a scene: Awake and OnEnable wait for EndScene.</summary>
         public static void BeginScene()
@@ -269,7 +269,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
         /// <summary>Host: presses or releases mouse button 0 for the coming frame.</summary>
@@ -289,8 +288,7 @@ namespace UnityEngine
     /// <summary>An orthographic camera over a fixed 1600 x 900 screen.</summary>
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5f;
-        public bool orthographic => true;
+        const float orthographicSize = 5f;
         public int pixelWidth => 1600;
         public int pixelHeight => 900;
 
@@ -327,7 +325,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Write(message, "", LogType.Log);
-        public static void LogWarning(object message) => Write(message, "", LogType.Warning);
         public static void LogError(object message) => Write(message, "", LogType.Error);
         public static void LogException(Exception e) => Write(e.GetType().Name + ": " + e.Message, e.StackTrace ?? "", LogType.Exception);
 

@@ -70,7 +70,7 @@ namespace UnityEngine
         internal void SetActiveSilently(bool value) => _active = value;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        public Component AddComponent(Type type)
+        internal Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type);
             Attach(c);
@@ -142,7 +142,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
 
         /// <summary>Called by the engine when this component's object becomes live.</summary>
         internal virtual void OnLive() { }
@@ -190,13 +189,13 @@ namespace UnityEngine
             set => _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
         }
 
-        public Vector3 TransformPoint(Vector3 local)
+        internal Vector3 TransformPoint(Vector3 local)
         {
             var s = Vector3.Scale(lossyScale, local);
             return position + Rotate(s, angle);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 world)
+        internal Vector3 InverseTransformPoint(Vector3 world)
         {
             var d = Rotate(world - position, -angle);
             var s = lossyScale;
@@ -216,7 +215,7 @@ namespace UnityEngine
             set => SetParent(value, true);
         }
 
-        public void SetParent(Transform newParent, bool worldPositionStays)
+        internal void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (newParent == _parent) return;
             bool was = gameObject.Live;
