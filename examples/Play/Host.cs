@@ -141,7 +141,7 @@ namespace Play
             return false;
         }
 
-        /// <summary>What a player would see: the active objects with a look, a collider or lives.</summary>
+        /// <summary>What a player would see: the active objects with a look, a collider or lives; a renderer turned off shows as hidden.</summary>
         public void Look()
         {
             foreach (var go in Engine.LiveObjects())
@@ -153,7 +153,8 @@ namespace Play
                 var p = go.transform.position;
                 string line = string.Format(CultureInfo.InvariantCulture, "{0} ({1:0.0}, {2:0.0})", go.name, p.x, p.y);
                 if (sequence != null && sequence.CurrentChild != null) line += " shows " + sequence.CurrentChild.name;
-                if (sprite != null && sprite.color.a < 0.995f) line += string.Format(CultureInfo.InvariantCulture, " alpha {0:0.00}", sprite.color.a);
+                if (sprite != null && !sprite.enabled) line += " hidden";
+                else if (sprite != null && sprite.color.a < 0.995f) line += string.Format(CultureInfo.InvariantCulture, " alpha {0:0.00}", sprite.color.a);
                 if (lives != null) line += " lives " + lives.lives;
                 output.WriteLine(line);
             }

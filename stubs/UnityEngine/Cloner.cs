@@ -52,7 +52,7 @@ namespace UnityEngine
             for (var t = type; t != null && t != stop && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (Serializable(f.FieldType)) f.SetValue(to, Value(f.GetValue(from), map));
                 }
@@ -60,7 +60,7 @@ namespace UnityEngine
 
         static bool Serializable(Type t) =>
             t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t) ||
-            t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || t.IsSerializable;
+            t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || t.IsDefined(typeof(SerializableAttribute));
 
         static object Value(object v, Dictionary<Object, Object> map)
         {
@@ -79,7 +79,7 @@ namespace UnityEngine
                     return copy;
             }
             var type = v.GetType();
-            if (type.IsValueType || !type.IsSerializable) return v;
+            if (type.IsValueType || !type.IsDefined(typeof(SerializableAttribute))) return v;
             var instance = Activator.CreateInstance(type, true);
             CopyFields(v, instance, type, null, map);
             return instance;

@@ -90,7 +90,7 @@ namespace Game.Tests
             game.Wait(1.1f);
             Assert.Equal(kind + "_asking", game.Shown(kind));
             game.Click(wrong);
-            Assert.Single(game.Log.Where(l => l == "Bad!"));
+            Assert.Single(game.Log, l => l == "Bad!");
             game.Click(wanted);
             Assert.Contains("Good!", game.Log);
         }

@@ -12,7 +12,7 @@ namespace Game.Tests
     /// <summary>Plays a scene of examples/Play through the same host and click path as a player.</summary>
     static class Scene
     {
-        public static Host Load(string name, int seed = 1) => Host.Load(name, seed, TextWriter.Null);
+        public static Host Load(string name) => Host.Load(name, 1, TextWriter.Null);
 
         /// <summary>The name of the frame that the named sequence shows.</summary>
         public static string Shown(this Host host, string sequence) =>
@@ -24,12 +24,11 @@ namespace Game.Tests
 
         public static int Lives(this Host host) => host.Find("lives").GetComponent<EduUtils.GameUtil.LifeHUD>().lives;
 
+        /// <summary>The game ended once, as expected, with nothing logged as an error on the way (the log shows on failure).</summary>
         public static void Ends(this Host host, string ending)
         {
             Assert.True(host.Errors.Count == 0 && host.Ending == "Game over: " + ending, string.Join("\n", host.Log));
-            Assert.Empty(host.Errors);
-            Assert.Equal("Game over: " + ending, host.Ending);
-            Assert.Single(host.Log.Where(l => l.StartsWith("Game over")));
+            Assert.Single(host.Log, l => l.StartsWith("Game over"));
         }
     }
 }
