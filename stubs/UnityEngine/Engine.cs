@@ -119,14 +119,11 @@ namespace UnityEngine
             if (mb.enabled && !mb.destroyed) Call(mb, "OnEnable", null);
         }
 
+        /// <summary>An object that leaves the live scene stops the coroutines of its behaviours and of those below it.</summary>
         internal static void Deactivate(GameObject go)
         {
             foreach (var o in go.Tree().ToList())
-                foreach (var mb in o.components.OfType<MonoBehaviour>().ToList())
-                {
-                    StopCoroutines(mb);
-                    if (mb.awoken && mb.enabled) Call(mb, "OnDisable", null);
-                }
+                foreach (var mb in o.components.OfType<MonoBehaviour>()) StopCoroutines(mb);
         }
 
         internal static void Destroy(Object obj, float t)

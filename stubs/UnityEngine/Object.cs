@@ -152,17 +152,7 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         [SerializeField] bool m_Enabled = true;
-        public bool enabled
-        {
-            get => m_Enabled;
-            set
-            {
-                if (m_Enabled == value) return;
-                m_Enabled = value;
-                if (this is MonoBehaviour mb && gameObject.Live && mb.awoken)
-                    Engine.Call(mb, value ? "OnEnable" : "OnDisable", null);
-            }
-        }
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
     }
 
     /// <summary>Parent and children, with position, rotation about z and scale composed through the chain.</summary>
