@@ -18,8 +18,14 @@ namespace EduUtils.Events
         EXIT,
     }
 
+    /// <summary>What MouseEventProccessor sends its events to, whatever the target's type.</summary>
+    interface IMouseEventReceiver
+    {
+        void Raise(MouseEventType type);
+    }
+
     /// <summary>Raises MouseEvent with the T on its own object, for the events that MouseEventProccessor sends it.</summary>
-    public abstract class GenericMouseEvent<T> : MonoBehaviour
+    public abstract class GenericMouseEvent<T> : MonoBehaviour, IMouseEventReceiver
     {
         public delegate void MouseDelegate(T target, MouseEventType type);
         public event MouseDelegate MouseEvent;
@@ -32,7 +38,7 @@ namespace EduUtils.Events
 
         protected virtual T Target => GetComponent<T>();
 
-        internal void Raise(MouseEventType type) => MouseEvent?.Invoke(Target, type);
+        void IMouseEventReceiver.Raise(MouseEventType type) => MouseEvent?.Invoke(Target, type);
     }
 
     public class MouseEventSystem : GenericMouseEvent<GameObject>
@@ -94,24 +100,19 @@ namespace EduUtils.Events
 
         static void Send(GameObject target, MouseEventType type)
         {
-            foreach (var e in target.GetComponents<GenericMouseEvent<GameObject>>()) e.Raise(type);
-            foreach (var e in target.GetComponents<GenericMouseEvent<Visual.ObjectSequence>>()) e.Raise(type);
-            foreach (var e in target.GetComponents<GenericMouseEvent<SpriteRenderer>>()) e.Raise(type);
+            foreach (var receiver in target.GetComponents<IMouseEventReceiver>()) receiver.Raise(type);
         }
 
         /// <summary>The frontmost object with a mouse event under the point: highest sorting order, then nearest z.</summary>
         static GameObject ObjectAt(Vector3 point)
         {
             return FindObjectsOfType<Collider2D>()
-                .Where(c => c.OverlapPoint(point) && HasMouseEvent(c.gameObject))
+                .Where(c => c.OverlapPoint(point) && c.GetComponent<IMouseEventReceiver>() != null)
                 .OrderByDescending(c => c.GetComponentsInChildren<SpriteRenderer>().Select(r => r.sortingOrder).DefaultIfEmpty(0).Max())
                 .ThenBy(c => c.transform.position.z)
                 .Select(c => c.gameObject)
                 .FirstOrDefault();
         }
-
-        static bool HasMouseEvent(GameObject go) =>
-            go.GetComponent<MouseEventSystem>() != null || go.GetComponent<SequenceMouseEvent>() != null || go.GetComponent<SpriteMouseEvent>() != null;
     }
 
     public class ParticleSystemEvent : MonoBehaviour

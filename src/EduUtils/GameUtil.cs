@@ -28,7 +28,7 @@ namespace EduUtils.GameUtil
             new Randomizer(new T(), min, max, ignore);
 
         public static Randomizer CreateRandomizer<T>(Array arr, bool ignore) where T : RandomRule, new() =>
-            new Randomizer(new T(), 0, arr.Length - 1, ignore);
+            CreateRandomizer<T>(0, arr.Length - 1, ignore);
 
         /// <summary>With ignore, any number of the range, blocking nothing; else the rule's next number (-1 when dry).</summary>
         public int getRandom(bool ignore = false) =>

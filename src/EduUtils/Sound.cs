@@ -12,13 +12,11 @@ namespace EduUtils.Sound
     {
         public readonly string Name;
         public readonly AudioClip Clip;
-        public readonly SoundType Type;
 
-        public SoundClip(AudioClip clip, SoundType type)
+        public SoundClip(AudioClip clip)
         {
             Clip = clip;
             Name = clip.name;
-            Type = type;
         }
 
         public float Length => Clip.length;
@@ -46,7 +44,6 @@ namespace EduUtils.Sound
     public class SoundManager : MonoBehaviour
     {
         static SoundManager instance;
-        readonly List<SoundClip> clips = new List<SoundClip>();
         readonly List<AudibleSound> playing = new List<AudibleSound>();
 
         public static SoundManager getInstance()
@@ -55,24 +52,17 @@ namespace EduUtils.Sound
             return instance;
         }
 
-        /// <summary>Stops every sound and forgets the added clips, for a new game.</summary>
+        /// <summary>Stops every sound, for a new game.</summary>
         public static void reset()
         {
-            if (instance == null) return;
-            instance.StopAll();
-            instance.clips.Clear();
+            if (instance != null) instance.StopAll();
         }
 
         public SoundClip addSound(AudioClip clip) => addSound(clip, SoundType.SFX);
 
         public SoundClip addSound(AudioClip clip, string type) => addSound(clip, (SoundType)Enum.Parse(typeof(SoundType), type));
 
-        public SoundClip addSound(AudioClip clip, SoundType type)
-        {
-            var sound = new SoundClip(clip, type);
-            clips.Add(sound);
-            return sound;
-        }
+        public SoundClip addSound(AudioClip clip, SoundType type) => new SoundClip(clip);
 
         public AudibleSound Play(SoundClip clip)
         {
