@@ -11,26 +11,29 @@ namespace Play
         static readonly string[] members = { "father", "mother", "son", "daughter" };
 
         /// <summary>
-        /// Three families of four members (the zebra father with a child renderer), their heads,
-        /// four tree places (each over the families, each family over its four heads) and two
-        /// intruder places (over the families, each family over its members); two families to find.
+        /// Three families of four members, their heads, four tree places (each over the families,
+        /// each family over its four heads) and two intruder places (over the families, each family
+        /// over its members); every zebra father has a child renderer. Two families to find.
         /// </summary>
         static void PedigreeFamilyGame()
         {
+            static void Stripes(GameObject member)
+            {
+                if (member.name == "zebra_father") Obj("zebra_father_stripes", member.transform.position.x, member.transform.position.y, member.transform);
+            }
             var game = Obj("PedigreeFamilyGame", sprite: false).AddComponent<global::PedigreeFamilyGame>();
             game.FamiliesSequence = Seq("families", 0, -3, null, false, families, family =>
             {
                 for (int m = 0; m < 4; m++)
                 {
-                    var member = Obj(family.name + "_" + members[m], -4 + 2 * m, -3, family.transform, collider: true);
-                    if (member.name == "zebra_father") Obj("zebra_father_stripes", -4, -3, member.transform);
+                    Stripes(Obj(family.name + "_" + members[m], -4 + 2 * m, -3, family.transform, collider: true));
                 }
             });
             game.HeadsSequence = Seq("heads", 0, 4.2f, null, false, families.Select(f => f + "_heads").ToArray());
             game.TreeHeadSequence = Enumerable.Range(0, 4).Select(i => Seq("tree_" + i, -4.5f + 3 * i, 2, null, false, families.Select(f => f + "_tree_" + i).ToArray(),
                 family => Frames(family, members.Select(m => family.name.Split('_')[0] + "_" + m + "_head").ToArray()))).ToArray();
             game.IntrusSequence = Enumerable.Range(0, 2).Select(i => Seq("intruder_" + i, 5.5f + 2 * i, -3, null, false, families.Select(f => f + "_intruders_" + i).ToArray(),
-                family => Frames(family, members.Select(m => family.name.Split('_')[0] + "_" + m).ToArray(), member => member.AddComponent<BoxCollider2D>()))).ToArray();
+                family => Frames(family, members.Select(m => family.name.Split('_')[0] + "_" + m).ToArray(), member => { member.AddComponent<BoxCollider2D>(); Stripes(member); }))).ToArray();
             game.VoicesFX = Clips(members.Select(m => "voice_" + m).ToArray());
             game.GoodFX = Clip("good");
             game.BadFX = Clip("bad");

@@ -21,12 +21,12 @@ namespace Play
         static ObjectSequence FoodPlace(string name, float x) =>
             Seq(name, x, -3, null, false, foods, food => food.AddComponent<PolygonCollider2D>());
 
-        /// <summary>Three animal places and six food places; a voice names each food.</summary>
+        /// <summary>Three animal places and five food places (the meat picker holds five and does not refill); a voice names each food.</summary>
         static void AnimalDinerGame()
         {
             var game = Obj("AnimalDinerGame", sprite: false).AddComponent<global::AnimalDinerGame>();
             game.animals = Enumerable.Range(0, 3).Select(i => AnimalPlace("animal_" + i, -5 + 5 * i)).ToArray();
-            game.allFood = Enumerable.Range(0, 6).Select(i => FoodPlace("food_" + i, -6.25f + 2.5f * i)).ToArray();
+            game.allFood = Enumerable.Range(0, 5).Select(i => FoodPlace("food_" + i, -6 + 3 * i)).ToArray();
             game.VoicesFX = Clips(foods.Select(f => "voice_" + f).ToArray());
             game.GoodFX = Clip("good");
             game.BadFX = Clip("bad");

@@ -27,13 +27,16 @@ namespace Game.Tests
         [Fact]
         public void PedigreeFamilyGameTakesALifeOncePerIntruderOrWrongMember()
         {
-            var game = Scene.Load("PedigreeFamilyGame");
+            var game = Scene.Load("PedigreeFamilyGame", 22);
             string asked = Member(game);
             string intruder = game.Shown(game.Shown("intruder_0"));
+            Assert.Equal("zebra_father", intruder);
             string wrong = new[] { "_father", "_mother", "_son", "_daughter" }.Select(m => game.Shown("families") + m).First(m => m != asked);
             game.Click(intruder);
             game.Click(intruder);
             Assert.Equal(2, game.Lives());
+            game.Wait(0.5f);
+            Assert.Equal(0.8f, game.Find("intruder_0/zebra_father_stripes").GetComponent<UnityEngine.SpriteRenderer>().color.a, 3);
             game.Click(wrong);
             game.Click(wrong);
             Assert.Equal(1, game.Lives());

@@ -23,7 +23,8 @@ namespace Game.Tests
         [Fact]
         public void AnimalDinerGameEndsWellWhenEveryAnimalGetsItsFood()
         {
-            var game = Scene.Load("AnimalDinerGame");
+            // seed 987 draws three meat eaters and no sweets: the meat picker gives every food place its last food
+            var game = Scene.Load("AnimalDinerGame", 987);
             FeedTheGuidedRound(game);
             for (int i = 0; i < 3; i++)
             {
@@ -44,7 +45,7 @@ namespace Game.Tests
             FeedTheGuidedRound(game);
             game.Click("animal_0");
             string kind = game.Shown("animal_0");
-            var wrong = ShownFoods(game, 6).Where(f => f != Voiced(game)).ToArray();
+            var wrong = ShownFoods(game, 5).Where(f => f != Voiced(game)).ToArray();
             game.Click(wrong[0]);
             Assert.Equal(kind + "_sad", game.Shown(kind));
             game.Wait(1.1f);

@@ -12,7 +12,7 @@ namespace Game.Tests
     /// <summary>Plays a scene of examples/Play through the same host and click path as a player.</summary>
     static class Scene
     {
-        public static Host Load(string name) => Host.Load(name, 1, TextWriter.Null);
+        public static Host Load(string name, int seed = 1) => Host.Load(name, seed, TextWriter.Null);
 
         /// <summary>The name of the frame that the named sequence shows.</summary>
         public static string Shown(this Host host, string sequence) =>
