@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Play;
 
-// Builds one game's scene and plays it from commands typed one a line (see README.md).
+// Builds one game's scene and plays it from commands typed one a line, until the game is over (see README.md).
 if (args.Length == 0)
 {
     Console.WriteLine("usage: dotnet run --project examples/Play -- SCENE [--seed N]");
@@ -23,6 +23,6 @@ if (!Scenes.All.ContainsKey(args[0]))
 }
 var host = Host.Load(args[0], seed, Console.Out);
 string line;
-while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+while (host.Ending == null && (line = Console.ReadLine()) != null && line.Trim() != "quit")
     host.Command(line);
 return 0;
