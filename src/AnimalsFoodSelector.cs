@@ -88,6 +88,7 @@ public class AnimalsFoodSelector : MonoBehaviour {
         for (int i = 0; i < Food.Length; i++) {
             if (!SavedGoodFoods.Contains(i))
                 Food[i].setCurrentChildIndex(otherFoodRandom.getRandom(false));
+            Food[i].CurrentChild.gameObject.GetOrAddComponent<MouseEventSystem>().MouseEvent -= FoodEventClick;
             Food[i].CurrentChild.gameObject.GetOrAddComponent<MouseEventSystem>().MouseEvent += FoodEventClick;
         }
         alphaScreen.DOFade(0, 0.3f);
@@ -101,6 +102,8 @@ public class AnimalsFoodSelector : MonoBehaviour {
     }
     private void DoReset () {
         asked = 0;
+        animalRandom.randomRule.Reset();
+        otherFoodRandom.randomRule.Reset();
         sweetFoodRandom.randomRule.Reset();
         foodGoodPosRandom.randomRule.Reset();
         SavedGoodFoods.Clear();

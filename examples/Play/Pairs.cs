@@ -50,7 +50,7 @@ namespace Play
             game.BadFX = Clip("bad");
             game.alphaScreen = Screen("alphaScreen", Color.white);
             game.StarsFX = Effect("StarsFX");
-            game.maxRounds = 2;
+            game.maxRounds = 5;
             game.maxEatIterations = 2;
             game.eatFrameRate = 0.1f;
         }

@@ -64,7 +64,7 @@ namespace Game.Tests
             var game = Scene.Load("AnimalsFoodSelector");
             game.Click("food_0");
             Assert.Empty(game.Log);
-            for (int round = 0; round < 2; round++)
+            for (int round = 0; round < 5; round++)
             {
                 for (int i = 0; i < 2; i++)
                 {
@@ -74,7 +74,7 @@ namespace Game.Tests
                 }
                 game.Wait(0.5f);
             }
-            Assert.Equal(4, game.Log.Count(l => l == "Good!"));
+            Assert.Equal(10, game.Log.Count(l => l == "Good!"));
             Assert.Contains("END GAME GOOD!", game.Log);
             Assert.Empty(game.Errors);
         }
