@@ -66,8 +66,9 @@ public class Vehicle : MonoBehaviour {
         if (VehicleStarted != null) {
             VehicleStarted(this);
         }
+        shouldCheckIfCanGo = false;
         float tempPoz = parentObjectSequence.transform.position.x + (leftRight ? distance : distance * -1);
-        parentObjectSequence.transform.DOMoveX(tempPoz, moveDuration).SetEase(Ease.Linear).OnComplete(dispatchComplete);
+        parentObjectSequence.transform.DOMoveX(tempPoz, moveDuration).SetEase(Ease.Linear).OnComplete(() => { if (canBeHit) dispatchComplete(); });
         
     }
 

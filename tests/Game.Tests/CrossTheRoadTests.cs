@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -43,6 +44,27 @@ namespace Game.Tests
             }
             game.Ends("GOOD");
             Assert.Equal(3, game.Lives());
+        }
+
+        [Fact]
+        public void EveryCarIsDoneOnceAMonkeyCarClickedAwayToo()
+        {
+            var game = Scene.Load("CrossTheRoad");
+            var done = new Dictionary<Vehicle, int>();
+            void Count(Vehicle vehicle) => done[vehicle]++;
+            void Watch(Vehicle vehicle) { done[vehicle] = 0; vehicle.VehicleDone += Count; }
+            foreach (var vehicle in UnityEngine.Object.FindObjectsOfType<Vehicle>()) Watch(vehicle);
+            Vehicle monkey = null;
+            for (int i = 0; i < 3000 && monkey == null; i++)
+            {
+                game.Wait(Play.Host.FrameTime);
+                monkey = UnityEngine.Object.FindObjectsOfType<Vehicle>().FirstOrDefault(v => v.isMonkey && Math.Abs(v.transform.position.x) < 8);
+            }
+            if (!done.ContainsKey(monkey)) Watch(monkey);
+            Assert.True(game.Click(monkey.parentObjectSequence.name + "/mouse"));
+            game.Wait(23);
+            Assert.Equal(1, done[monkey]);
+            Assert.DoesNotContain(done.Values, n => n > 1);
         }
 
         [Fact]
