@@ -320,8 +320,7 @@ public class DaytimeMatch : MainGameScript
         {
             Debug.Log("Correct!");
             sManager.Play(goodFxClip);
-            Instantiate(star, Vector3.zero, Quaternion.identity);
-            star.gameObject.SetActive(true);
+            Instantiate(star, Vector3.zero, Quaternion.identity).gameObject.SetActive(true);
             moveFinished = false;
             scaleFinished = false;
             personaje[pos].CurrentChild.transform.DOMove(daytime[day].gameObject.transform.position, animationDuration).OnComplete( ()=>{ moveFinished = true ; GenerateScene(); });

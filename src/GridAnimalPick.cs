@@ -89,8 +89,7 @@ public class GridAnimalPick : MainGameScript
             if((position.y < 5 && selectedAnimal.CurrentChildIndex < 6) || (position.y>5 && selectedAnimal.CurrentChildIndex > 5)){
                 if (target.GetComponentInChildren<ObjectSequence>() == null) {
                     sManager.Play(goodFxClip);
-                    Instantiate<ParticleSystemCleaner>(stars, Vector3.zero, Quaternion.identity);
-                    stars.gameObject.SetActive(true);
+                    Instantiate<ParticleSystemCleaner>(stars, Vector3.zero, Quaternion.identity).gameObject.SetActive(true);
                     Debug.Log("good click");
                     nrCorrect++;
                     if (dummyLevel) {
@@ -101,6 +100,7 @@ public class GridAnimalPick : MainGameScript
                     selectedAnimal.transform.parent = target.transform;
                     animalsOldScales[correctIndex] = selectedAnimal.CurrentChild.transform.localScale;
                     Tween tweenT= selectedAnimal.CurrentChild.transform.DOScale(targetScales[(int)selectedAnimal.CurrentChildIndex].localScale, 0.5f).SetEase(Ease.Linear);
+                    selectedAnimal = null;
                     if (nrCorrect < animalsShown.Length) {
                         NextAnimal();
                     } else {

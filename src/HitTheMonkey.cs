@@ -54,8 +54,7 @@ public class HitTheMonkey : MainGameScript {
         if (type != MouseEventType.MouseDown || !canClick)
             return;
         canClick = false;
-        Instantiate<ParticleSystemCleaner> (puff, target.transform.position, Quaternion.identity);
-        puff.gameObject.SetActive(true);
+        Instantiate<ParticleSystemCleaner> (puff, target.transform.position, Quaternion.identity).gameObject.SetActive(true);
         sManager.Play(clickFxClip);
         WhackAMoleMonkey monkey = target.GetComponent<WhackAMoleMonkey> ();
         if(monkey.currentState == WhackAMoleMonkey.MonkeyState.SHOWING) {

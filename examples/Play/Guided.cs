@@ -47,6 +47,7 @@ namespace Play
             game.clickFx = Clip("click");
             game.buttonSound = Obj("buttonSound", 7.5f, 4, collider: true);
             game.star = Effect("star");
+            game.star.gameObject.SetActive(false); // the game shows each clone itself
             game.cover = Screen("cover", new Color(1, 1, 1, 0));
             game.numberOfLevels = 4;
             game.lifeHud = Lives(3);

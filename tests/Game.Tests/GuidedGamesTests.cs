@@ -75,6 +75,7 @@ namespace Game.Tests
                 if (round < 4) Assert.Equal(daytimes[round], day);
                 game.Click(day);
                 game.Click(character);
+                Assert.NotNull(game.Find("star(Clone)"));
                 game.Wait(round >= 3 ? 2.4f : 1.4f);
             }
             game.Ends("GOOD");
