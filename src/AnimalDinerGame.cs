@@ -131,7 +131,7 @@ public class AnimalDinerGame : MainGameScript
         {
             // setup animals
             animals [ i ].gameObject.SetActive( true );
-            if (IsTutorial )
+            if (!IsTutorial )
             {
                 animals [ i ].CurrentChild.GetComponent<ObjectSequence>( ).CurrentChild.GetComponent<SpriteRenderer>( ).color = Color.white;
             }
@@ -161,6 +161,7 @@ public class AnimalDinerGame : MainGameScript
 
             allFood [ i ].CurrentChild.GetComponent<SpriteRenderer>( ).color = Color.white;
             // set onclick events
+            allFood [ i ].CurrentChild.gameObject.GetOrAddComponent<MouseEventSystem>( ).MouseEvent -= FoodDinerGame_MouseEvent;
             allFood [ i ].CurrentChild.gameObject.GetOrAddComponent<MouseEventSystem>( ).MouseEvent += FoodDinerGame_MouseEvent;
         }   
         blackImage.DOFade( 0.0f, 0.3f );

@@ -341,7 +341,7 @@ public class ColorFruitMatch : MainGameScript
         yield return new WaitForSeconds(2f);
 
         colors[correctColor].transform.localScale = oldColorScale;
-        fruits[correctFruit].CurrentChild.transform.localScale = oldColorScale;
+        fruits[correctFruit].CurrentChild.transform.localScale = oldFruitScale;
     }
 
     private void RestoreVariables()

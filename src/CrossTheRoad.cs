@@ -106,6 +106,7 @@ public class CrossTheRoad : MainGameScript {
             floor++;
             if (floor == 3) {
                 upButton.SetActive(false);
+                canButtonClick = false;
                 Debug.Log("end game good");
                 die (1);
             }

@@ -68,9 +68,10 @@ public class CuttingTreesLevelManager : MainGameScript
         switch(soundIndex) {
             case 0:
                 sManager.Play(BadFXClip);
-                // Sound 0 also costs a life. At zero or below the game ends as lost.
+                // Sound 0 also costs a life. At zero or below the game ends as lost and the reload button is blocked.
                 if(lifeHUD.decreaseLifes() <= 0) {
                     Debug.Log("END GAME BAD!");
+                    canClick = false;
                     die(0);
                 }
             break;
@@ -80,7 +81,7 @@ public class CuttingTreesLevelManager : MainGameScript
     }
 
     private void LevelComplete(int index) {
-        // Any result other than 1 keeps the same index, so the level is rebuilt from its prefab.
+        // Any result other than 1 keeps the same index, so the level is rebuilt from its prefab while the game goes on.
         if(index == 1) {
             currentLevelIndex++;
         }
@@ -90,7 +91,7 @@ public class CuttingTreesLevelManager : MainGameScript
             canClick = false;
             Debug.Log("end game good!");
             die(1);
-        } else {
+        } else if(!gameIsDead) {
             renderLevel();
         }
 

@@ -38,7 +38,7 @@ namespace Game.Tests
                 game.Click("road_AC");
                 game.Wait(1.2f);
                 Assert.Equal(life, game.Lives());
-                Assert.NotNull(game.Find("road_AC"));
+                Assert.Equal(life > 0, game.Find("road_AC") != null);
             }
             game.Ends("BAD");
         }
