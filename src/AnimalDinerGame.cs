@@ -143,7 +143,7 @@ public class AnimalDinerGame : MainGameScript
                 UsedAnimals.Add(animalRandom.randomRule.getLastBlock( ));
 
             // defin animal type and correspondent food
-            numbers.Add( getRandomizer( (int) animals [ i ].CurrentChildIndex ).getRandom( ) );
+            numbers.Add( getRandomizer( animals [ i ].CurrentChildIndex ).getRandom( ) );
             correctFoods [ animals [ i ] ] = numbers [ numbers.Count - 1 ];
         }
         while ( numbers.Count < allFood.Length )
@@ -230,7 +230,7 @@ public class AnimalDinerGame : MainGameScript
                     if ( foodItem != null && selectedAnimal != null )
                     {
                         canClick = false;
-                        if ((int) foodItem.CurrentChildIndex == correctFoods [ selectedAnimal ])
+                        if (foodItem.CurrentChildIndex == correctFoods [ selectedAnimal ])
                         {
                             Debug.Log("Good!");
                             if ( IsTutorial )

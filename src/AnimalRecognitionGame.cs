@@ -67,7 +67,7 @@ public class AnimalRecognitionGame : MainGameScript
         // AnimalRnd picks which child a sequence shows.
         IndexRnd = new Randomizer(0, AnimalsSequence.Length - 1, true);
         AnimalRnd = new Randomizer(0, AnimalsSequence.Length -1, true);
-        RelistenBtn.AddComponent<MouseEventSystem>().MouseEvent += new GenericMouseEvent<GameObject>.MouseDelegate(DoRelisten);
+        RelistenBtn.AddComponent<MouseEventSystem>().MouseEvent += DoRelisten;
         
         AnimalsDisplay();
         
@@ -80,9 +80,9 @@ public class AnimalRecognitionGame : MainGameScript
             // The voice is chosen by the asked sequence's current child index, so AnimalVoices
             // must follow the child order. It only replays when not already playing, so repeated
             // taps do not stack.
-            if (!sManager.IsPlaying(AnimalsVoicesFX[(int)AnimalsSequence[currentIndex].CurrentChildIndex]))
+            if (!sManager.IsPlaying(AnimalsVoicesFX[AnimalsSequence[currentIndex].CurrentChildIndex]))
             {
-                sManager.Play(AnimalsVoicesFX[(int)AnimalsSequence[currentIndex].CurrentChildIndex]);
+                sManager.Play(AnimalsVoicesFX[AnimalsSequence[currentIndex].CurrentChildIndex]);
             }
             
         }
@@ -97,7 +97,7 @@ public class AnimalRecognitionGame : MainGameScript
         print("Asking for : " + ChildsArray[currentIndex].name);
         //Clean the hat and sound
         BadAnimals.Clear();
-        sManager.Play(AnimalsVoicesFX[(int)AnimalsSequence[currentIndex].CurrentChildIndex]);
+        sManager.Play(AnimalsVoicesFX[AnimalsSequence[currentIndex].CurrentChildIndex]);
         
         return currentIndex;
     }
@@ -131,7 +131,7 @@ public class AnimalRecognitionGame : MainGameScript
             // Each slot holds the child shown by the sequence at the same index, so a clicked
             // object's position here equals its sequence index.
             ChildsArray[i] = AnimalsSequence[i].CurrentChild;
-            ChildsArray[i].GetOrAddComponent<MouseEventSystem>().MouseEvent += new GenericMouseEvent<GameObject>.MouseDelegate(ClickOnAnimalEvent);
+            ChildsArray[i].GetOrAddComponent<MouseEventSystem>().MouseEvent += ClickOnAnimalEvent;
         }
 
         PutQ();
@@ -159,7 +159,7 @@ public class AnimalRecognitionGame : MainGameScript
                 sManager.Play(GoodFXClip);
                 wasAsked++;
                 ParticleSystemCleaner ps = Instantiate(ToonPuffFX, target.transform.position, Quaternion.identity);
-                ps.ParticleSystemDone += new ParticleSystemEvent.ParticlySystemDoneDelegate(DoCheck);
+                ps.ParticleSystemDone += DoCheck;
                 // Removes the whole sequence object, not only the shown child, after 0.3 s so the
                 // puff starts over it.
                 Destroy(target.transform.parent.gameObject, 0.3f);

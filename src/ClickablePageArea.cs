@@ -20,7 +20,7 @@ public class ClickablePageArea : MonoBehaviour
 
     public void Start()
     {
-        gameObject.AddComponent<MouseEventSystem>().MouseEvent += new GenericMouseEvent<GameObject>.MouseDelegate(OnBookAreaClick);
+        gameObject.AddComponent<MouseEventSystem>().MouseEvent += OnBookAreaClick;
         // OVER and EXIT hover events only arrive when move capture is on, and this flag is shared
         // by every area.
         MouseEventProccessor.Instance.captureMouseMouveEvents = true;

@@ -57,7 +57,7 @@ public class CuttingTreesLevelManager : MainGameScript
             currentLevel = null;
         }
 
-        currentLevel = Instantiate(levels[currentLevelIndex]) as CuttingTrees;
+        currentLevel = Instantiate(levels[currentLevelIndex]);
         currentLevel.gameObject.SetActive(true);
 
         currentLevel.LevelDone += LevelComplete;

@@ -99,7 +99,7 @@ public class GridAnimalPick : MainGameScript
                     selectedAnimal.transform.DOMove(target.transform.position, 0.5f).SetEase(Ease.Linear);
                     selectedAnimal.transform.parent = target.transform;
                     animalsOldScales[correctIndex] = selectedAnimal.CurrentChild.transform.localScale;
-                    Tween tweenT= selectedAnimal.CurrentChild.transform.DOScale(targetScales[(int)selectedAnimal.CurrentChildIndex].localScale, 0.5f).SetEase(Ease.Linear);
+                    Tween tweenT= selectedAnimal.CurrentChild.transform.DOScale(targetScales[selectedAnimal.CurrentChildIndex].localScale, 0.5f).SetEase(Ease.Linear);
                     selectedAnimal = null;
                     if (nrCorrect < animalsShown.Length) {
                         NextAnimal();
@@ -194,8 +194,8 @@ public class GridAnimalPick : MainGameScript
     }
 
     public void MakeSound() {
-         if(!sManager.IsPlaying(animalsFxClip[(int)animalsShown[correctIndex].CurrentChildIndex])) {
-            sManager.Play(animalsFxClip[(int)animalsShown[correctIndex].CurrentChildIndex]);
+         if(!sManager.IsPlaying(animalsFxClip[animalsShown[correctIndex].CurrentChildIndex])) {
+            sManager.Play(animalsFxClip[animalsShown[correctIndex].CurrentChildIndex]);
         }
     }
 }

@@ -72,10 +72,10 @@ public class HidingSchool : MainGameScript
         if (type == MouseEventType.Clicked && canClick == true)
         {
             canClick = false;
-            target.GetComponent<SpriteRenderer>().sortingLayerName = "foreground5";
+            target.sortingLayerName = "foreground5";
             Debug.Log("Make sound");
             clickedSchool = target;
-             sManager.Play(schoolFxClips[(int)target.GetComponentInParent<ObjectSequence>().CurrentChildIndex])
+             sManager.Play(schoolFxClips[target.GetComponentInParent<ObjectSequence>().CurrentChildIndex])
                 .SoundComplete += DisappearSchoolEquipment;
            
         }

@@ -81,7 +81,7 @@ public class PuzzleMatch : MainGameScript
 
         // Initiate the randomizer object
         ImageRnd = new Randomizer(Images[0].children, false);
-        NeighborRnd = new Randomizer((System.Array) Images, false);
+        NeighborRnd = new Randomizer(Images, false);
 
         ImagesInitPositions = new Vector3[Images.Length];
 
@@ -96,9 +96,9 @@ public class PuzzleMatch : MainGameScript
     }
     private void MakeSound(GameObject target, MouseEventType type)
     {
-        if (type == MouseEventType.Clicked && canClick && !sManager.IsPlaying(VoicesFXClips[(int)Images[goodImageRandom.randomRule.getLastBlock()].CurrentChildIndex]))
+        if (type == MouseEventType.Clicked && canClick && !sManager.IsPlaying(VoicesFXClips[Images[goodImageRandom.randomRule.getLastBlock()].CurrentChildIndex]))
         {
-            sManager.Play(VoicesFXClips[(int)Images[goodImageRandom.randomRule.getLastBlock()].CurrentChildIndex]);
+            sManager.Play(VoicesFXClips[Images[goodImageRandom.randomRule.getLastBlock()].CurrentChildIndex]);
         }
     }
     
@@ -115,11 +115,11 @@ public class PuzzleMatch : MainGameScript
 
         // Start with the good image color
         soundButton.SetActive(true);
-        goodImageRandom = new Randomizer((System.Array)Images, false);
+        goodImageRandom = new Randomizer(Images, false);
         requiredImageName = Images[goodImageRandom.getRandom()].CurrentChild.name;
 
         // Reproduce sound
-        sManager.Play(VoicesFXClips[(int)Images[goodImageRandom.randomRule.getLastBlock()].CurrentChildIndex]);
+        sManager.Play(VoicesFXClips[Images[goodImageRandom.randomRule.getLastBlock()].CurrentChildIndex]);
 
         canClick = true;
         Debug.Log("Asking for " + requiredImageName);
@@ -376,7 +376,7 @@ public class PuzzleMatch : MainGameScript
         // Reset randomizers + images + pieces from last set
         NeighborRnd.randomRule.Reset();
         ImageRnd.randomRule.Reset();
-        ImageRnd.randomRule.addBlock((int)Images[selectedImageIndex].CurrentChildIndex);
+        ImageRnd.randomRule.addBlock(Images[selectedImageIndex].CurrentChildIndex);
         AllPiece.Clear();
 
         for (int i = 0; i < Pieces.transform.childCount; i++)

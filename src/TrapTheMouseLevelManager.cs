@@ -57,7 +57,7 @@ public class TrapTheMouseLevelManager : MainGameScript
             {
                 Destroy(currentLevel.gameObject);
             }
-            currentLevel = Instantiate(levels[currentLevelIndex]) as TrapTheMouse;
+            currentLevel = Instantiate(levels[currentLevelIndex]);
             currentLevel.gameObject.SetActive(true);
 
             currentLevel.TrapTheMouseLevelDone += levelDone;
