@@ -124,8 +124,6 @@ public class AnimalDinerGame : MainGameScript
         sweetsFoodRandom = new Randomizer( 11, 13, false );
         count = 0;
         List<int> numbers = new List<int>( );
-        numbers.Clear( );
-        correctFoods.Clear( );
         UsedAnimals.Clear( );
         for ( int i = 0 ; i < animals.Length ; i++ )
         {

@@ -158,8 +158,7 @@ public class AnimalRecognitionGame : MainGameScript
                 print("Good!");
                 sManager.Play(GoodFXClip);
                 wasAsked++;
-                ParticleSystemCleaner ps = Instantiate(ToonPuffFX, target.transform.position, Quaternion.identity);
-                ps.ParticleSystemDone += DoCheck;
+                Instantiate(ToonPuffFX, target.transform.position, Quaternion.identity).ParticleSystemDone += DoCheck;
                 // Removes the whole sequence object, not only the shown child, after 0.3 s so the
                 // puff starts over it.
                 Destroy(target.transform.parent.gameObject, 0.3f);

@@ -63,15 +63,12 @@ public class ArrowDetectGame : MainGameScript
         GoodFXClip = sManager.addSound(GoodFX, "SFX");
         BadFXClip = sManager.addSound(BadFX, "SFX");
 
-        foreach (var wtar in Buttons)
+        foreach (var button in Buttons)
         {
-            var wtar_event = wtar.GetOrAddComponent<MouseEventSystem>();
-            wtar_event.MouseEvent += Event_Button_Click;
+            button.GetOrAddComponent<MouseEventSystem>().MouseEvent += Event_Button_Click;
         }
 
-        var rtar_event = RelistenButton.GetOrAddComponent<MouseEventSystem>();
-
-        rtar_event.MouseEvent += DoRelisten;
+        RelistenButton.GetOrAddComponent<MouseEventSystem>().MouseEvent += DoRelisten;
 
 
         QuestionRandom = new Randomizer(0, 5, true);
@@ -84,7 +81,7 @@ public class ArrowDetectGame : MainGameScript
 
     private void DoRelisten(GameObject target, MouseEventType type)
     {
-        if (type == MouseEventType.CLICK && canClick && !sManager.IsPlaying((VoicesFXClips[_goodButtonIndex])))
+        if (type == MouseEventType.CLICK && canClick && !sManager.IsPlaying(VoicesFXClips[_goodButtonIndex]))
         {
             sManager.Play(VoicesFXClips[_goodButtonIndex]);
         }
@@ -95,7 +92,7 @@ public class ArrowDetectGame : MainGameScript
         BadTargets.Clear();
         canClick = true;
         _goodButtonIndex = QuestionRandom.getRandom(false);  // generate random QuestionRandom
-        askedForMititica = _goodButtonIndex < 3 ? false : true;  // decide which one Mititca or Bondarel 
+        askedForMititica = _goodButtonIndex >= 3;  // decide which one Mititca or Bondarel 
         for (int i = 0; i < Buttons.Length; i++)
         {
             Buttons[i].GetComponent<SpriteRenderer>().DOFade(1f, 0.1f);

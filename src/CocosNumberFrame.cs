@@ -57,7 +57,7 @@ public class CocosNumberFrame : MonoBehaviour {
         }
         gameObject.GetComponent<SpriteRenderer> ().color += new Color (0, 0, 0, 1);
         canClick = true;
-        Array.Clear (wrongClicks, 0, activeButtons.transform.childCount + 1);
+        Array.Clear (wrongClicks, 0, wrongClicks.Length);
         correctButton = buttonNumberRandomizer.getRandom(false);
         MakeSound ();
     }

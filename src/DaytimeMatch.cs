@@ -97,22 +97,17 @@ public class DaytimeMatch : MainGameScript
         dummyCharacterRandomizer = new Randomizer(personaje[0].children, ignore: false);
         positionRandomizer  = Randomizer.CreateRandomizer<RandomizerRules.SemiRandom>(personaje, ignore:false);
 
-        MouseEventSystem mouseEvent;
-
         foreach (var day in daytime)
         {
-            mouseEvent = day.AddComponent<MouseEventSystem>();
-            mouseEvent.MouseEvent += DaytimeClicked;
+            day.AddComponent<MouseEventSystem>().MouseEvent += DaytimeClicked;
         }
 
         foreach (var pers in personaje)
         {
-            mouseEvent = pers.gameObject.AddComponent<MouseEventSystem>();
-            mouseEvent.MouseEvent += CharacterClicked;
+            pers.gameObject.AddComponent<MouseEventSystem>().MouseEvent += CharacterClicked;
         }
 
-        mouseEvent = buttonSound.AddComponent<MouseEventSystem>();
-        mouseEvent.MouseEvent += MakeSound;
+        buttonSound.AddComponent<MouseEventSystem>().MouseEvent += MakeSound;
 
         InitScene();
     }

@@ -52,16 +52,13 @@ public class HeSheGame : MainGameScript
             voicesFxClips[i] = sManager.addSound(voicesFx[i], "SFX");
         }
 
-        var mEvent = soundButton.AddComponent<MouseEventSystem>();
-        mEvent.MouseEvent += MakeSound;
+        soundButton.AddComponent<MouseEventSystem>().MouseEvent += MakeSound;
 
         randomIndex = new Randomizer(Personaje.children, ignore:false);
 
-        mEvent = ButtonMale.AddComponent<MouseEventSystem>();
-        mEvent.MouseEvent += ClickedDirection;
+        ButtonMale.AddComponent<MouseEventSystem>().MouseEvent += ClickedDirection;
 
-        mEvent = ButtonFemale.AddComponent<MouseEventSystem>();
-        mEvent.MouseEvent += ClickedDirection;   
+        ButtonFemale.AddComponent<MouseEventSystem>().MouseEvent += ClickedDirection;
 
         NextCharacter();
     }
@@ -69,7 +66,7 @@ public class HeSheGame : MainGameScript
     
     private void MakeSound(GameObject target, MouseEventType type)
     {
-        if (type == MouseEventType.CLICK && canClick && !sManager.IsPlaying((voicesFxClips[randomIndex.randomRule.getLastBlock()])))
+        if (type == MouseEventType.CLICK && canClick && !sManager.IsPlaying(voicesFxClips[randomIndex.randomRule.getLastBlock()]))
         {
             sManager.Play(voicesFxClips[randomIndex.randomRule.getLastBlock()]);
         }

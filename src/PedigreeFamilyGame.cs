@@ -143,7 +143,6 @@ public class PedigreeFamilyGame : MainGameScript
 
         // Reset characters opacity
         List<SpriteRenderer> AllCharacters = new List<SpriteRenderer>();
-        AllCharacters.Clear();
         AllCharacters.AddRange(FamiliesSequence.gameObject.GetComponentsInChildren<SpriteRenderer>());
         AllCharacters.AddRange(IntrusSequence[0].gameObject.GetComponentsInChildren<SpriteRenderer>());
         AllCharacters.AddRange(IntrusSequence[1].gameObject.GetComponentsInChildren<SpriteRenderer>());

@@ -90,11 +90,10 @@ public class TrapTheMouse : MonoBehaviour
 
         // The start cell comes from the parent's name, split on '_'. For example "Cell_3_4" gives
         // mouseX 3 and mouseY 4. int.Parse throws if either part is not a number.
-        string _name = hera.parent.name;
-        string[] _nameValues = _name.Split('_');
+        string[] nameValues = hera.parent.name.Split('_');
 
-        mouseX = int.Parse(_nameValues[1]);
-        mouseY = int.Parse(_nameValues[2]);
+        mouseX = int.Parse(nameValues[1]);
+        mouseY = int.Parse(nameValues[2]);
         // The integer overload excludes the upper bound, so the result is a direction from 0 to 3.
         mouseDirection = Random.Range(0,4);
 
@@ -505,10 +504,8 @@ public class TrapTheMouse : MonoBehaviour
         heraBody.setCurrentChildIndex(1);
         Debug.Log("MOUSE TRAPPED");
         if(DoSound!=null) {DoSound(1);}
-        ParticleSystemCleaner go = Instantiate(goodEffectPrefab, hera.transform.position, Quaternion.identity);
-        
         // The level is reported done only when the particle effect finishes.
-        go.ParticleSystemDone += EndGameGood;
+        Instantiate(goodEffectPrefab, hera.transform.position, Quaternion.identity).ParticleSystemDone += EndGameGood;
     }
 
     private void EndGameGood(ParticleSystemEvent target) {

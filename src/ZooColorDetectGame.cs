@@ -238,9 +238,7 @@ public class ZooColorDetectGame : MainGameScript
         if (BadTargets.Contains(target))
             return;
         
-        int life;
-        life = lifeHud.decreaseLifes();
-        if (life <= 0)
+        if (lifeHud.decreaseLifes() <= 0)
         {
             canClick = false;
             Debug.Log("END GAME BAD!");
