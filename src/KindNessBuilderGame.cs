@@ -158,10 +158,10 @@ public class KindNessBuilderGame : MainGameScript
                 KindnessSequence [ i ].GetComponent<BoxCollider2D>( ).enabled = false;
         }
 
-        StartCoroutine( ThisAnim( ) );
+        StartCoroutine( PulseCorrectTargets( ) );
     }
 
-    IEnumerator ThisAnim( )
+    IEnumerator PulseCorrectTargets( )
     {
         while ( true )
         {
@@ -325,7 +325,7 @@ public class KindNessBuilderGame : MainGameScript
     }
 
     public Transform Hand;
-    private Vector3 cPos = Vector3.zero;
+    private Vector3 handStartPosition = Vector3.zero;
     void HandTakeKindness( )
     {
         canClick = false;
@@ -341,13 +341,13 @@ public class KindNessBuilderGame : MainGameScript
                 Hand.transform.position = new Vector3( KindnessSequence [ targetIndex ].transform.position.x, -9, 0 );
                 break;
         }
-        cPos = Hand.transform.position;
+        handStartPosition = Hand.transform.position;
         Hand.transform.DOMove( KindnessSequence [ targetIndex ].transform.position, 0.6f ).SetDelay( 0.8f ).OnComplete( Take );
     }
     void Take( )
     {
         KindnessSequence [ targetIndex ].transform.parent = Hand.transform;
-        Hand.transform.DOMove( cPos, 0.5f ).OnComplete( ( ) =>
+        Hand.transform.DOMove( handStartPosition, 0.5f ).OnComplete( ( ) =>
         {
             KindnessSequence [ targetIndex ].gameObject.SetActive( false );
             PutQ( );

@@ -185,10 +185,10 @@ public class PuzzleMatch : MainGameScript
         }
 
 
-        SpriteRenderer[] whichImgs = Images[selectedImageIndex].CurrentChild.GetComponentsInChildren<SpriteRenderer>();
+        SpriteRenderer[] selectedImageRenderers = Images[selectedImageIndex].CurrentChild.GetComponentsInChildren<SpriteRenderer>();
 
         // Get to top layer
-        foreach (SpriteRenderer sr in whichImgs)
+        foreach (SpriteRenderer sr in selectedImageRenderers)
         {
             sr.sortingOrder = sr.sortingOrder + 1;
         }
@@ -221,8 +221,8 @@ public class PuzzleMatch : MainGameScript
 
         for (int i = 0; i < AllPiece.Count; i++)
         {
-            // Delay to apply to the radial positions
-            int DelayingEffect = i * 80;
+            // Angle, in degrees, of this piece's radial position
+            int angle = i * 80;
             Component clonePiece = Instantiate(AllPiece[i], AllPiece[i].transform.position, Quaternion.identity);
 
             // Clone piece
@@ -232,7 +232,7 @@ public class PuzzleMatch : MainGameScript
 
 
             // Generate different radial destinations for each piece and start animation
-            Pieces.transform.GetChild(i).transform.DOMove(RandomPositionGenerator(new Vector3(0, 0, 0), radius, DelayingEffect), .3f);
+            Pieces.transform.GetChild(i).transform.DOMove(RandomPositionGenerator(new Vector3(0, 0, 0), radius, angle), .3f);
 
             clonePiece.gameObject.GetOrAddComponent<MouseEventSystem>().MouseEvent += ClonePieceClickEvent;
         }
@@ -242,12 +242,11 @@ public class PuzzleMatch : MainGameScript
     }
 
     // Returns a random position with set parameters
-    private Vector3 RandomPositionGenerator(Vector3 center, float radius, int DelayingEffect)
+    private Vector3 RandomPositionGenerator(Vector3 center, float radius, int angle)
     {
-        float radian = DelayingEffect;
         Vector3 pos;
-        pos.x = center.x + (radius + Random.Range(1.5f, 2.5f)) * Mathf.Sin(radian * Mathf.Deg2Rad);
-        pos.y = center.y + (radius - .5f) * Mathf.Cos(radian * Mathf.Deg2Rad);
+        pos.x = center.x + (radius + Random.Range(1.5f, 2.5f)) * Mathf.Sin(angle * Mathf.Deg2Rad);
+        pos.y = center.y + (radius - .5f) * Mathf.Cos(angle * Mathf.Deg2Rad);
         pos.z = center.z;
 
         return pos;

@@ -441,13 +441,13 @@ public class TrapTheMouse : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes a target position despite the parameter name. The -90 turns the sprite's up axis
+    /// Turns the mouse toward targetPosition. The -90 turns the sprite's up axis
     /// toward the target. A target straight to the right gives atan2 0, so -90°. A target straight
     /// above gives 0°.
     /// </summary>
-    private void RotateMouse(Vector3 newRotation)
+    private void RotateMouse(Vector3 targetPosition)
     {
-        Vector3 difference = newRotation - hera.transform.position;
+        Vector3 difference = targetPosition - hera.transform.position;
         double radDiff = Mathf.Atan2(difference.y, difference.x);
         Quaternion newRot = Quaternion.AngleAxis((float)(radDiff * (180 / System.Math.PI) - 90), Vector3.forward);
 

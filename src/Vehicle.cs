@@ -54,10 +54,10 @@ public class Vehicle : MonoBehaviour {
             mouseCollider.gameObject.AddComponent<SequenceMouseEvent>().MouseEvent += MonkeyClicked;
             personaje.setCurrentChildIndex(0);
         } else {
-            Randomizer obj = new Randomizer(personaje.children);
-            obj.randomRule.addBlock(0);
-            obj.getRandom();
-            personaje.setCurrentChildIndex(obj.randomRule.getLastBlock());
+            Randomizer characterRandomizer = new Randomizer(personaje.children);
+            characterRandomizer.randomRule.addBlock(0);
+            characterRandomizer.getRandom();
+            personaje.setCurrentChildIndex(characterRandomizer.randomRule.getLastBlock());
         }
         _isMonkey = isMonkeyMoving;
     }
@@ -67,8 +67,8 @@ public class Vehicle : MonoBehaviour {
             VehicleStarted(this);
         }
         shouldCheckIfCanGo = false;
-        float tempPoz = parentObjectSequence.transform.position.x + (leftRight ? distance : distance * -1);
-        parentObjectSequence.transform.DOMoveX(tempPoz, moveDuration).SetEase(Ease.Linear).OnComplete(() => { if (canBeHit) dispatchComplete(); });
+        float targetX = parentObjectSequence.transform.position.x + (leftRight ? distance : distance * -1);
+        parentObjectSequence.transform.DOMoveX(targetX, moveDuration).SetEase(Ease.Linear).OnComplete(() => { if (canBeHit) dispatchComplete(); });
         
     }
 
