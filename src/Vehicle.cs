@@ -92,9 +92,9 @@ public class Vehicle : MonoBehaviour {
 
     private void MonkeyClicked(ObjectSequence target, MouseEventType type) {
         if (type == MouseEventType.CLICK && canBeHit) {
-            string name = base.GetComponent<ObjectSequence>().CurrentChild.name;
+            string name = GetComponent<ObjectSequence>().CurrentChild.name;
             sManager.Play(getClipByName(name));
-            SpriteRenderer[] renders = base.gameObject.GetComponentsInChildren<SpriteRenderer>();
+            SpriteRenderer[] renders = gameObject.GetComponentsInChildren<SpriteRenderer>();
             foreach (var item in renders) {
                 item.enabled = false;
                 canBeHit = false;
