@@ -41,7 +41,6 @@ public class Vehicle : MonoBehaviour {
         if (autoInit) {
             init(false,1);
             DoMovingVehicle();
-            shouldCheckIfCanGo = false;
         }
         allVehicles = FindObjectsOfType<Vehicle>();
     }
@@ -85,7 +84,6 @@ public class Vehicle : MonoBehaviour {
             }
         }
         if (CanGo) {
-            shouldCheckIfCanGo = false;
             DoMovingVehicle();
         }
     }
